@@ -33,6 +33,8 @@ namespace JetPackPhysicsBase.Tests
         public string Output;
 
         private static int played;
+        // Games that have run stay referenced, so that no finalizer tears down SDL or GL.
+        private static readonly List<ScriptedGame> finished = new List<ScriptedGame>();
 
         private ScriptedGame(int updates, (int, string)[] keys)
         {
@@ -62,6 +64,7 @@ namespace JetPackPhysicsBase.Tests
                 if (keys.Length > 0)
                     Xdotool("keyup Up Down Left Right");
                 Console.SetOut(console);
+                finished.Add(game);
             }
             game.Output = output.ToString();
             return game;
