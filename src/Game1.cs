@@ -225,6 +225,7 @@ namespace JetPackPhysicsBase
                 b.Draw(spriteBatch);
             foreach (PhysicalBody b in moving)
                 b.Draw(spriteBatch);
+            player.DrawDebugInfo(spriteBatch, font);
             spriteBatch.End();
             
             base.Draw(gameTime);

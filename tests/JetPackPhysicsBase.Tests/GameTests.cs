@@ -95,6 +95,25 @@ namespace JetPackPhysicsBase.Tests
             Assert.True(game.After(300).Astronaut.Left > 456);
         }
 
+        [Fact]
+        public void DebugOverlayShowsThePlayersValuesAtTheTopLeft()
+        {
+            ScriptedGame early = ScriptedGame.Play(5);
+            ScriptedGame later = ScriptedGame.Play(30);
+
+            // Acceleration, velocity, centre of mass and total force, each on its line over the
+            // background, where nothing else is drawn; the values change as the player falls.
+            foreach (int line in new[] { 0, 20, 40, 100 })
+                Assert.Contains(TopLeft(early, line), c => c != ScriptedGame.Background);
+            Assert.NotEqual(TopLeft(early, 20), TopLeft(later, 20));
+        }
+
+        private static Color[] TopLeft(ScriptedGame game, int line)
+        {
+            return Enumerable.Range(line, 20)
+                .SelectMany(y => Enumerable.Range(0, 400).Select(x => game.At(x, y))).ToArray();
+        }
+
         private static void AssertMoved(ScriptedGame game, int from, int to, int x, int y)
         {
             Point start = from == 0 ? new Point(250, 400) : game.After(from).Alien.Center;
