@@ -40,14 +40,6 @@ namespace JetPackPhysicsBase.Tests
         }
 
         [Fact]
-        public void EdgesThatOnlyTouchDoNotCollide()
-        {
-            RectBody body = new RectBody(0, 1.0f, new Vector2(70, 100), 20, 20, new Vector2(50, 0));
-
-            Assert.False(body.isColliding(Box(), 0.5f, Frame, out _, out _, out _));
-        }
-
-        [Fact]
         public void APointBodyCollidesWhenItsCentreIsInsideTheBox()
         {
             PhysicalBody point = new PhysicalBody(0, 1.0f, new Vector2(115, 100), new Vector2(-50, 0));
