@@ -204,7 +204,6 @@ namespace JetPackPhysicsBase
                 offset2 = overlap * (b2.InvMass / (b1.InvMass + b2.InvMass));
                 n = normal;
                 impls = impulse;
-                float temp = overlap;
                 //offset is in the direction of the normal
                 b1.Resolve(impulse, normal, -overlap * (b1.InvMass / (b1.InvMass + b2.InvMass)));
                 b2.Resolve(impulse, -normal, -overlap * (b2.InvMass / (b1.InvMass + b2.InvMass)));
