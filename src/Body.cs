@@ -132,7 +132,7 @@ namespace JetPackPhysicsBase
             return j;
         }
 
-        public void Resolve(float j, Vector2 n, float offset)
+        public virtual void Resolve(float j, Vector2 n, float offset)
         {
             ///Update the bounding box to get out of collision
             centerofmass += offset * n;
@@ -170,6 +170,15 @@ namespace JetPackPhysicsBase
             base.Update(time);
             // Keeps the integer rectangle centered on the float center of mass after each
             // integration step.
+            rect.X = (int)centerofmass.X - rect.Width / 2;
+            rect.Y = (int)centerofmass.Y - rect.Height / 2;
+        }
+
+        public override void Resolve(float j, Vector2 n, float offset)
+        {
+            base.Resolve(j, n, offset);
+            // The push out of collision moves the center, so the rectangle follows it before the
+            // next body is tested in the same frame.
             rect.X = (int)centerofmass.X - rect.Width / 2;
             rect.Y = (int)centerofmass.Y - rect.Height / 2;
         }

@@ -88,8 +88,9 @@ namespace JetPackPhysicsBase
          
         public void Update(GameTime time)
         {
-            // Only a positive rate rotates; zero or negative leaves rotation unchanged.
-            if (rotVelocity > 0)
+            // A positive rate turns clockwise, a negative one counter-clockwise; zero leaves rotation
+            // unchanged.
+            if (rotVelocity != 0)
                 Rotate(time);
             if (animationSpeed > 0)
                 Animate(time);

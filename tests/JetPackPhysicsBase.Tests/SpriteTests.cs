@@ -28,7 +28,7 @@ namespace JetPackPhysicsBase.Tests
         }
 
         [Fact]
-        public void UpdateRotatesOnlyAtAPositiveRate()
+        public void UpdateRotatesAtAPositiveOrNegativeRate()
         {
             Sprite sprite = Sheet();
             sprite.RotVelocity = 2;
@@ -37,7 +37,7 @@ namespace JetPackPhysicsBase.Tests
 
             sprite.RotVelocity = -2;
             sprite.Update(Seconds(0.5));
-            Assert.Equal(1, sprite.Rotation, 5);
+            Assert.Equal(0, sprite.Rotation, 5);
         }
 
         [Fact]
